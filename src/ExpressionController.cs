@@ -2,6 +2,27 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
+/// スライダーとAnimatorトリガーのペアを定義するクラス
+/// </summary>
+[System.Serializable]
+public class SliderTriggerPair
+{
+    [Tooltip("ペアの名前（識別用）")]
+    public string pairName = "トリガー設定";
+    [Tooltip("対象となるUIスライダー")]
+    public Slider slider;
+    [Tooltip("トリガー切り替えのしきい値")]
+    public float threshold = 0.5f;
+    [Tooltip("しきい値以上になった時に発火するトリガー名")]
+    public string triggerNameAbove;
+    [Tooltip("しきい値未満になった時に発火するトリガー名")]
+    public string triggerNameBelow;
+
+    // 内部管理用（インスペクターには表示しない）
+    [HideInInspector] public bool isAboveThreshold;
+}
+
+/// <summary>
 /// スライダーの値に応じてTriggerをONにし、再びしきい値未満になったらOFFにするController
 /// </summary>
 public class ExpressionController : MonoBehaviour, ISliderEvaluator

@@ -2,6 +2,20 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
+/// ボタンと対象オブジェクトのペアを定義するクラス
+/// </summary>
+[System.Serializable]
+public class UIButtonObjectPair
+{
+    [Tooltip("クリックを検知するボタン（複数設定可能）")]
+    public Button[] buttons;
+    [Tooltip("対象のゲームオブジェクト（複数設定可能）")]
+    public GameObject[] targetObjects;
+    [Tooltip("ボタン押下時に表示する場合はtrue、非表示にする場合はfalse")]
+    public bool showObjects = true;
+}
+
+/// <summary>
 /// ボタンとオブジェクトのペアを管理するスクリプト
 /// </summary>
 public class UIObjectManager : MonoBehaviour
