@@ -1,5 +1,6 @@
-// A stand-in for the Unity engine: its value types, Mathf and the static services that src/ calls.
-// It is not the engine; what the engine would show or do is recorded here for the host to print.
+// A stand-in for the Unity engine: its value types, Mathf, static services, Animator and audio, only
+// as src/ calls them. It is not the engine; what it would show or play is recorded for the host.
+using System.Collections.Generic;
 using System.Globalization;
 
 namespace UnityEngine
@@ -114,7 +115,7 @@ namespace UnityEngine
     public class Animator : Component
     {
         /// <summary>The triggers set so far, in order, as the face would play them.</summary>
-        public readonly System.Collections.Generic.List<string> firedTriggers = new System.Collections.Generic.List<string>();
+        public readonly List<string> firedTriggers = new List<string>();
 
         public void SetTrigger(string name)
         {
