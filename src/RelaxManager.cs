@@ -338,7 +338,6 @@ public class RelaxManager : MonoBehaviour
             }
         }
 
-        // Reset buttons are not cleared here, so their ResetRelaxValue listeners stay attached.
         if (stopButtons != null)
         {
             foreach (Button stopButton in stopButtons)
@@ -346,6 +345,17 @@ public class RelaxManager : MonoBehaviour
                 if (stopButton != null)
                 {
                     stopButton.onClick.RemoveAllListeners();
+                }
+            }
+        }
+
+        if (resetButtons != null)
+        {
+            foreach (Button resetButton in resetButtons)
+            {
+                if (resetButton != null)
+                {
+                    resetButton.onClick.RemoveAllListeners();
                 }
             }
         }

@@ -159,9 +159,14 @@ public class UIObjectManager : MonoBehaviour
             return;
         }
         
-        // The first object's state decides the new state for all, so mixed groups end up uniform;
-        // a null first entry throws here.
-        bool newState = !pair.targetObjects[0].activeSelf;
+        // The first present object's state decides the new state for all, so mixed groups end up
+        // uniform.
+        GameObject firstObj = System.Array.Find(pair.targetObjects, targetObj => targetObj != null);
+        if (firstObj == null)
+        {
+            return;
+        }
+        bool newState = !firstObj.activeSelf;
         
         foreach (GameObject targetObj in pair.targetObjects)
         {

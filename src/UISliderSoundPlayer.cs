@@ -79,7 +79,12 @@ public class UISliderSoundPlayer : MonoBehaviour, ISliderEvaluator
         if (currentValue >= pair.threshold && !pair.isOverThreshold)
         {
             // しきい値を超えた時の処理（元のクリップを記録し、切り替えて再生）
-            pair.originalClip = targetAudioSource.clip;
+            // After ResetInternalState the source may still hold this pair's cue, which is not
+            // taken as the original.
+            if (targetAudioSource.clip != pair.overThresholdClip)
+            {
+                pair.originalClip = targetAudioSource.clip;
+            }
             targetAudioSource.clip = pair.overThresholdClip;
             targetAudioSource.Play();
             pair.isOverThreshold = true;

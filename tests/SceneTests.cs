@@ -289,6 +289,10 @@ public class SceneTests
         // Reset gives each pair the opposite of its state, the last pair last.
         menu.ResetAllObjects();
         Assert.True(Active("MenuPanel") && Active("MenuShade"));
+        // An empty first slot leaves the next object to decide.
+        Scene.Set(menu, "buttonObjectPairs", new[] { new UIButtonObjectPair { targetObjects = new[] { null, scene.Find("MenuShade") } } });
+        menu.ToggleObjects(0);
+        Assert.False(Active("MenuShade"));
     }
 
     [Fact]
