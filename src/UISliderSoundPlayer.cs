@@ -53,14 +53,10 @@ public class UISliderSoundPlayer : MonoBehaviour, ISliderEvaluator
             // Pairs missing a slider or clip get no listener and never switch sound.
             if (pair.slider != null && pair.overThresholdClip != null)
             {
-                // クロージャ内でペア情報を安全に使用するため、ローカル変数にキャプチャ
-                var capturedPair = pair;
-                
                 // シーン起動時の値でしきい値状態を初期化
-                capturedPair.isOverThreshold = (capturedPair.slider.value >= capturedPair.threshold);
+                pair.isOverThreshold = (pair.slider.value >= pair.threshold);
                 
-                // キャプチャした変数を経由してメソッドを呼び出します
-                capturedPair.slider.onValueChanged.AddListener((value) => OnSliderValueChanged(capturedPair, value));
+                pair.slider.onValueChanged.AddListener((value) => OnSliderValueChanged(pair, value));
             }
             else
             {
